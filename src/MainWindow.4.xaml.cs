@@ -29,55 +29,11 @@ namespace AutoCallAssistant
     {
         #region 全局变量
         /// <summary>
-        /// First progress value reported by the loader. It is below 50, so ProgressChanged shows
-        /// its message text in the info label instead of the generic "loading" notice.
-        /// </summary>
-        private const int CACHE = 10;
-
-        /// <summary>
-        /// Helper windows are created on first use by their click handlers, owned by this window,
-        /// and then reused. A null field is the only signal that a new instance is needed.
-        /// </summary>
-        public Window_AudioAnalysis audioAnalysisWindow;                // TabControl_Analysis
-        public Window_AudioCompare audioCompareWindow;                  // TabControl_Analysis
-        public Window_FourQuadrantAnalysis fourQuadrantAnalysisWindow;  // TabControl_Analysis
-        public Window_TimeAnalysis timeAnalysisWindow;                  // TabControl_Analysis
-        public Window_Preference preferenceWindow;                      // 优先设置窗口
-        public Window_Tool_ShortMessageViewer shortMessageViewerWindow;          // 信息窗口
-        public Window_Tool_ShortMessageEditor shortMessageEditorWindow;  // 编辑短信窗口
-        public Window_Tool_TaskGenerator taskGeneratorWindow;                     // TXT生成工具
-
-        /// <summary>
-        /// Set by LoadExistingData in the pattern yyyy年MM月dd日_HHmmss, with Chinese unit characters
-        /// between the parts.
-        /// </summary>
-        public string timeStampString;          // 当前系统时间
-        public string homeDirPath;              // 自动整理的主目录 (用户指定)
-        /// <summary>
-        /// didAnalyze becomes true only when the three required items under 数据 were found.
-        /// didFinalize becomes true only when that data and at least one .txt file were both found.
-        /// </summary>
-        public bool didAnalyze;                 // 是否已经分析
-        public bool didFinalize;                // 是否已经整理 (分析的属性)
-        /// <summary>
-        /// Set during loading to true when any .txt file name in the folder contains 统计, and to
-        /// false otherwise.
-        /// </summary>
-        private bool shouldCompleteFinalize;    // 是否应该完成整理 (成功的三退列表, 过滤掉对讲+小于5秒 & s0出现（伪三退）)
-        /// <summary>
         /// These two flags decide whether loading folds or unfolds the result view and how the pin
         /// button is set. Loading writes resultView_IsPinned but only reads resultView_IsFolded.
         /// </summary>
         private bool resultView_IsFolded;       // 是否将管理界面设为折叠 (不影响功能)
         private bool resultView_IsPinned;       // 是否将管理界面设为固定 (不影响功能)
-
-        /// <summary>
-        /// Each path is stored with a trailing backslash, so file names can be appended directly.
-        /// TrimLastBackSlash strips the backslash again before a path is shown in a label.
-        /// </summary>
-        public string userSelectedAnalyzePath;  // 用户自定义从哪里分析 (可选)
-        public string currentAnalyzePath;        // 默认分析路径为自动插入的内存卡根目录, 用户可自定义分析路径 (存储当前要分析的路径)
-        public string currentSavePath;          // 整理动作创建的文件夹 储存位置
         #endregion
 
         #region 从 .aca 文件打开数据

@@ -23,8 +23,6 @@ using System.Windows.Media.Imaging;
 using System.Windows.Media.Animation;
 using System.Windows.Controls;
 using Microsoft.Win32;
-using the21stLibraryForCSharp_DialId_Clean;
-using the21stLibraryForCSharp_WavId_Plus;
 
 namespace AutoCallAssistant
 {
@@ -677,7 +675,7 @@ namespace AutoCallAssistant
             bgw.RunWorkerCompleted += new RunWorkerCompletedEventHandler(
                     delegate(object sender, RunWorkerCompletedEventArgs e)
                     {                       
-                        finalize_12th_GenerateStatisticsFile();
+                        analyze_15th_Stastistics();
 
                     });
             bgw.RunWorkerAsync();

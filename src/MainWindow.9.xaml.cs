@@ -32,7 +32,7 @@ using MessageBox = System.Windows.MessageBox;
 
 namespace AutoCallAssistant
 {
-	public partial class MainWindow : Window, IComponentConnector, IStyleConnector
+	public partial class MainWindow : Window, IStyleConnector
 	{
 		/// <summary>
 		/// Adds the row double-click handler to the style whose connection id is 54, so
@@ -551,6 +551,11 @@ namespace AutoCallAssistant
 					});
 				}
 			};
+			bgw.ProgressChanged += delegate(object sender, ProgressChangedEventArgs e)
+			{
+				this.UI_Label_Info.Content = e.UserState;
+				this.UI_ProgressBar_Loading.Value = (double)e.ProgressPercentage;
+			};
 			// Runs on the UI thread: on failure it shows the message and ends the run through
 			// InTheEnd; otherwise the next analysis step starts.
 			bgw.RunWorkerCompleted += delegate
@@ -598,6 +603,7 @@ namespace AutoCallAssistant
 			var say123_Num = 0;
 			var soundDetected_Num = 0;
 			var greaterThan3_Num = 0;
+			this.UI_TextBox_ResultView_Statistics.Text = string.Empty;
 			var bgw = new BackgroundWorker();
 			bgw.DoWork += delegate
 			{
@@ -768,6 +774,16 @@ namespace AutoCallAssistant
 					bgw.ReportProgress(80, "有效号码接听率:\t\t" + (succeededCall_Num * 100f / ((float)total_Num - (float)invalidCall_Num)).ToString("0.0") + "%");
 				}
 				Thread.Sleep(100);
+			};
+			bgw.ProgressChanged += delegate(object sender, ProgressChangedEventArgs e)
+			{
+				this.UI_Label_Info.Content = "正在汇总统计: " + e.UserState;
+				this.UI_ProgressBar_Loading.Value = (double)e.ProgressPercentage;
+				this.UI_TextBox_ResultView_Statistics.Text = this.UI_TextBox_ResultView_Statistics.Text + e.UserState + "\n";
+			};
+			bgw.RunWorkerCompleted += delegate
+			{
+				this.finalize_13th_SaveUnpickedUpFileAsTask();
 			};
 			bgw.WorkerReportsProgress = true;
 			bgw.RunWorkerAsync();

@@ -973,7 +973,7 @@ namespace AutoCallAssistant
                 else
                 {
                     // Continues the chain only after the whole task log has parsed.
-                    analyze_9th_GenerateSanTuiList();
+                    analyze_09th_CreateSanTuiList();
                 }
             });
 

@@ -83,5 +83,20 @@ namespace AutoCallAssistant
                 }
             }
         }
+
+        // 逐个删除目录及其子目录中的文件，再删除已清空的子目录。
+        private void DeleteDirectoryFilesRecursively(string dirPath)
+        {
+            foreach (string filePath in System.IO.Directory.GetFiles(dirPath))
+            {
+                System.IO.File.SetAttributes(filePath, System.IO.FileAttributes.Normal);
+                System.IO.File.Delete(filePath);
+            }
+            foreach (string subDirPath in System.IO.Directory.GetDirectories(dirPath))
+            {
+                DeleteDirectoryFilesRecursively(subDirPath);
+                System.IO.Directory.Delete(subDirPath);
+            }
+        }
     }
 }

@@ -20,6 +20,10 @@ namespace AutoCallAssistant
 {
     public partial class MainWindow
     {
+        /// <summary>
+        /// First progress value reported by the loader. It is below 50, so ProgressChanged shows
+        /// its message text in the info label instead of the generic "loading" notice.
+        /// </summary>
         private const int CACHE = 10;
         /// <summary>
         /// 1024 is the Windows WM_USER base; the MSG_ values below are message IDs counted up from
@@ -33,6 +37,10 @@ namespace AutoCallAssistant
         private const int MSG_JUMP = WM_USER + 5;
         private const int MSG_INIT = WM_USER + 6;
 
+        /// <summary>
+        /// Helper windows are created on first use by their click handlers, owned by this window,
+        /// and then reused. A null field is the only signal that a new instance is needed.
+        /// </summary>
         public Window_AudioAnalysis audioAnalysisWindow;
         public Window_AudioCompare audioCompareWindow;
         public Window_FourQuadrantAnalysis fourQuadrantAnalysisWindow;
@@ -45,6 +53,7 @@ namespace AutoCallAssistant
 
         /// <summary>
         /// Set by the analyze step from the current time: year, 年, month, 月, day, 日_ and HHmmss.
+        /// LoadExistingData sets it in the same pattern.
         /// </summary>
         public string timeStampString;  // 存储时间戳
         public string backupDirName;  // 存储的备份目录名称
@@ -57,6 +66,10 @@ namespace AutoCallAssistant
         private string homeDirName;  // 存储该软件的名称 AutoCallAssistant
         public string homeDirPath;  // 存储该软件目录的绝对路径
 
+        /// <summary>
+        /// didAnalyze becomes true only when the three required items under 数据 were found.
+        /// didFinalize becomes true only when that data and at least one .txt file were both found.
+        /// </summary>
         public bool didAnalyze;  // 存储软件是否分析过。此变量为真时运行第2、3步和所有其他分析功能。
         /// <summary>
         /// Reset to "None" at the start of each analyze run; "UserChoice" comes from the card scan,
@@ -69,7 +82,11 @@ namespace AutoCallAssistant
         /// still pending sets shouldCompleteFinalize to false.
         /// </summary>
         private bool shouldFinalizeInBatches;
-        private bool shouldCompleteFinalize;
+        /// <summary>
+        /// Set during loading to true when any .txt file name in the folder contains 统计, and to
+        /// false otherwise.
+        /// </summary>
+        private bool shouldCompleteFinalize;    // 是否应该完成整理 (成功的三退列表, 过滤掉对讲+小于5秒 & s0出现（伪三退）)
         public bool timeAnalysisNotification_DidShow;
         // ---------- 5. 软件设定项目 ---------- //
         // 分析目录: 软件版本过渡到3.0后，用户可以选择分析的目录。

@@ -45,16 +45,6 @@ namespace AutoCallAssistant
         private FileStream fileStreamer;
 
         // 侧边栏三个区块（隐藏和展示、固定和解定）
-        private bool resultView_IsFolded;
         private bool resultView_IsMoving;
-        private bool resultView_IsPinned;
-        
-        private string resultView_Title_Statistics;
-        private string resultView_Title_Succeeded;
-        private string resultView_Title_TalkBack;
-        private string resultView_Title_GreaterThan;
-        private string resultView_Title_LessThan;
-        private string resultView_Title_UnpickedUp;
-        private string resultView_Title_AllSanTui;
     }
 }
