@@ -149,7 +149,7 @@ namespace AutoCallAssistant
                                 else if (listeningTimeLessThan_ComboSelectedIndex == 1)
                                     lessThan_ThresholdTime = 30;
                                 else
-                                    lessThan_ThresholdTime = listeningTimeGreaterThan_ComboSelectedIndex * 60;
+                                    lessThan_ThresholdTime = listeningTimeLessThan_ComboSelectedIndex * 60;
                             }
                             else if (tempSortLine[0] == "maxDialWaitingTime")
                             {

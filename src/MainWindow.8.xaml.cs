@@ -415,6 +415,7 @@ namespace AutoCallAssistant
 			System.Windows.Controls.DockPanel.SetDock(UI_Button_OpenShortMessageViewer, System.Windows.Controls.Dock.Top);
 			shortMessagePanel.Children.Add(UI_Button_OpenShortMessageViewer);
 			UI_ListBox_ShortMessageView = new System.Windows.Controls.ListBox();
+			UI_ListBox_ShortMessageView.DisplayMemberPath = "content";
 			shortMessagePanel.Children.Add(UI_ListBox_ShortMessageView);
 			AddToGrid(UI_Grid_Recheck_Log, shortMessagePanel, 0, 1);
 
@@ -511,6 +512,9 @@ namespace AutoCallAssistant
 			UI_DataGrid_Recheck = new System.Windows.Controls.DataGrid();
 			UI_DataGrid_Recheck.SelectionChanged += new System.Windows.Controls.SelectionChangedEventHandler(UI_DataGrid_SelectionChanged);
 			UI_DataGrid_Recheck.ContextMenuOpening += new System.Windows.Controls.ContextMenuEventHandler(UI_DataGrid_Recheck_ContextMenuOpening);
+			// 双击行即编辑: 行样式的双击事件由 IStyleConnector.Connect(54) 挂接
+			UI_DataGrid_Recheck.RowStyle = new System.Windows.Style(typeof(System.Windows.Controls.DataGridRow));
+			((System.Windows.Markup.IStyleConnector)this).Connect(54, UI_DataGrid_Recheck.RowStyle);
 
 			UI_DataGrid_ContextMenu = new System.Windows.Controls.ContextMenu();
 			UI_DataGrid_ContextMenu_QuickConfirm = CreateMenuItem("快速确认", UI_DataGrid_ContextMenu_QuickConfirm_Click);
@@ -734,6 +738,10 @@ namespace AutoCallAssistant
 
 			// 快捷键提示
 			UI_Grid_Hud = new System.Windows.Controls.Grid();
+			// SetHUDView 的动画按名称查找 HUD，所以在窗口的名称范围中注册它
+			UI_Grid_Hud.Name = "UI_Grid_Hud";
+			System.Windows.NameScope.SetNameScope(this, new System.Windows.NameScope());
+			this.RegisterName(UI_Grid_Hud.Name, UI_Grid_Hud);
 			UI_Grid_Hud.Visibility = System.Windows.Visibility.Collapsed;
 			UI_Grid_Hud.IsHitTestVisible = false;
 			UI_Grid_Hud.Background = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromArgb(0xC0, 0x00, 0x00, 0x00));

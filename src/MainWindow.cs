@@ -271,13 +271,13 @@ namespace AutoCallAssistant
                                         analysisItem.greaterThan3mCount += 1;
                                     }
                                 }
-                                // Any of the seven listed status strings counts as a success.
+                                // Any of the eight listed status strings counts as a success.
                                 // Within a success, autocallDetectedSanTui marks a key
                                 // confirmation; otherwise a userCheckResult of "有效三退" marks an
                                 // oral confirmation. So the two sub-counts together never exceed
                                 // succeededCount. The three statuses ending in ※ count as
                                 // unconfirmed instead.
-                                if (item.sanTuiStatus == "退党团队" || item.sanTuiStatus == "退党团" || item.sanTuiStatus == "退党队" || item.sanTuiStatus == "退党" || item.sanTuiStatus == "退团队" || item.sanTuiStatus == "退队" || item.sanTuiStatus == "同意三退")
+                                if (item.sanTuiStatus == "退党团队" || item.sanTuiStatus == "退党团" || item.sanTuiStatus == "退党队" || item.sanTuiStatus == "退党" || item.sanTuiStatus == "退团队" || item.sanTuiStatus == "退团" || item.sanTuiStatus == "退队" || item.sanTuiStatus == "同意三退")
                                 {
                                     analysisItem.succeededCount += 1;
                                     if (item.autocallDetectedSanTui == true)
@@ -358,7 +358,7 @@ namespace AutoCallAssistant
                             }
 
                         }
-                        if (item.sanTuiStatus == "退党团队" || item.sanTuiStatus == "退党团" || item.sanTuiStatus == "退党队" || item.sanTuiStatus == "退党" || item.sanTuiStatus == "退团队" || item.sanTuiStatus == "退队" || item.sanTuiStatus == "同意三退")
+                        if (item.sanTuiStatus == "退党团队" || item.sanTuiStatus == "退党团" || item.sanTuiStatus == "退党队" || item.sanTuiStatus == "退党" || item.sanTuiStatus == "退团队" || item.sanTuiStatus == "退团" || item.sanTuiStatus == "退队" || item.sanTuiStatus == "同意三退")
                         {
                             n_succeededCount = 1;
                             if (item.autocallDetectedSanTui == true)

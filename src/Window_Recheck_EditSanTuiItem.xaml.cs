@@ -117,7 +117,7 @@ namespace AutoCallAssistant {
         /// </summary>
         private void Window_Closed(object sender, EventArgs e) {
             appMainWindow.Focus();
-            appMainWindow.audioAnalysisWindow = null;
+            appMainWindow.editSanTuiItemWindow = null;
         }
 
         private void UI_Button_Confirm_Click(object sender, RoutedEventArgs e) {
