@@ -510,6 +510,7 @@ namespace AutoCallAssistant
 
 			// 复核表格
 			UI_DataGrid_Recheck = new System.Windows.Controls.DataGrid();
+			UI_DataGrid_Recheck.IsReadOnly = true;
 			UI_DataGrid_Recheck.SelectionChanged += new System.Windows.Controls.SelectionChangedEventHandler(UI_DataGrid_SelectionChanged);
 			UI_DataGrid_Recheck.ContextMenuOpening += new System.Windows.Controls.ContextMenuEventHandler(UI_DataGrid_Recheck_ContextMenuOpening);
 			// 双击行即编辑: 行样式的双击事件由 IStyleConnector.Connect(54) 挂接
