@@ -470,6 +470,8 @@ namespace AutoCallAssistant
                         UI_Label_Info.Content = "帮助提示: 无法加载.aca数据!";
                         UI_ProgressBar_Loading.Value = 0;
                     }
+                    // 与启动时一样，解锁分析
+                    UnlockUI_Analyze();
                 }
                 //==============================================================
                 if (didFindData)
