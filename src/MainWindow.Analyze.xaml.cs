@@ -374,6 +374,7 @@ namespace AutoCallAssistant
             // other result lists filled by the classify step are not cleared here.
             sanTuiList_Raw.Clear();
             sanTuiList_Rearranged.Clear();
+            sanTuiList_FilteredOut.Clear();
             sanTuiList_TaskInfo.Clear();
             shortMessageList.Clear();
             sms_Conversation.Clear();
