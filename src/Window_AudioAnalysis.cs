@@ -1503,7 +1503,7 @@ namespace AutoCallAssistant
                         newItem.order = itemOrder;
                         newItem.audioName = item.audioName;
                         newItem.totalPlayedCount = item.totalPlayedCount;
-                        newItem.totalPlayedTime = Math.Round((double)(item.totalPlayedTime / 3600), 2);
+                        newItem.totalPlayedTime = Math.Round((double)(item.totalPlayedTime / 60), 2);
                         newItem.succeededCount = item.succeededCount;
                         newItem.unconfirmedCount = item.unconfirmedCount;
                         newItem.succeededByKeyConfirmCount = item.succeededByKeyConfirmCount;
