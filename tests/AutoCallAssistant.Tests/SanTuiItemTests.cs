@@ -1,6 +1,10 @@
 using AutoCallAssistant;
 using Xunit;
 
+// Mono may load the program's methods wrongly when test classes first reach them at once
+// (BadImageFormatException: Method has zero rva), so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace AutoCallAssistant.Tests
 {
     // Job 4: the advice shown for the selected call comes from SanTuiItem.operateSuggestion.
