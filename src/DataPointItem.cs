@@ -5,6 +5,7 @@
  * fill colour is only current after the path has been read.
  */
 using System;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -314,7 +315,7 @@ namespace AutoCallAssistant {
                     pieFillColor = new SolidColorBrush(Color.FromRgb(0xAA, 0xD9, 0x77));//昼绿色
                     // Every partial share ends here with the green fill; sweep flag 1 makes the
                     // arc run clockwise from the top.
-                    return Geometry.Parse("M 40,30 A 30,30 0 " + arcSizeMatter + " 1 " + finalArcX.ToString() + "," + finalArcY.ToString() + " L 40,60 z");
+                    return Geometry.Parse("M 40,30 A 30,30 0 " + arcSizeMatter + " 1 " + finalArcX.ToString(CultureInfo.InvariantCulture) + "," + finalArcY.ToString(CultureInfo.InvariantCulture) + " L 40,60 z");
                 } else {
                     // With no successes, the colour is grey and no arc is built.
                     pieFillColor = new SolidColorBrush(Color.FromRgb(0xF0, 0xF0, 0xF0));//灰色
