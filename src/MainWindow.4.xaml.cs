@@ -109,8 +109,8 @@ namespace AutoCallAssistant
                     bgw.ReportProgress(CACHE, "数据加载中...");
                     Thread.Sleep(100);
 
-                    // This flag alone decides success in RunWorkerCompleted. It is set before any
-                    // file is read.
+                    // This flag, with the worker's error state, decides success in
+                    // RunWorkerCompleted. It is set before any file is read.
                     didFindData = true;
 
                     // 过滤列表
@@ -118,6 +118,7 @@ namespace AutoCallAssistant
                     // UTF-8 with byte-order-mark detection, the same as the other XML reads.
                     // Deserialize replaces the field with a new list instance, so the Clear above
                     // only empties the old one.
+                    if (File.Exists(homeDirPath + "数据\\Data_FilteredOut.xml"))
                     using (StreamReader sr = new StreamReader(homeDirPath + "数据\\Data_FilteredOut.xml", Encoding.GetEncoding("utf-8"), true, 512))
                     {
                         // The type passed to XmlSerializer must match the type used when the file
@@ -414,6 +415,7 @@ namespace AutoCallAssistant
             // step reads didAnalyze and didFinalize, which are both set earlier in this handler.
             bgw.RunWorkerCompleted += (sender, e) =>
             {
+                if (e.Error != null) didFindData = false;
                 // 成功加载 .aca 文件
                 if (didFindData)
                 {
