@@ -751,7 +751,15 @@ namespace AutoCallAssistant
                             fileStreamer.Close();
                             fileStreamer = null;
                         }
-                        fileStreamer = File.OpenRead(oggPlayer_OggFilePath);
+                        try
+                        {
+                            fileStreamer = File.OpenRead(oggPlayer_OggFilePath);
+                        }
+                        catch (Exception)
+                        {
+                            isStopped = true;
+                            break;
+                        }
 
                         // OggS.....27 + _nSegNo
                         oggPlayer_OggFilePath = null;
