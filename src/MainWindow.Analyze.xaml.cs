@@ -231,8 +231,14 @@ namespace AutoCallAssistant
 
                 bgw.RunWorkerCompleted += new RunWorkerCompletedEventHandler(delegate(object sender, RunWorkerCompletedEventArgs e)
                 {
-                    // The next step always runs after the worker ends; this handler does not read
-                    // e.Error.
+                    // The next step runs only when the worker ended without an error; otherwise the
+                    // chain stops here and the error is shown.
+                    if (e.Error != null)
+                    {
+                        InTheEnd("分析04_在备份数据时发生错误: " + e.Error.Message);
+                        return;
+                    }
+
                     analyze_5th_Backup_Multiple();
                 });
 
