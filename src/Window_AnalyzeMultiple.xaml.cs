@@ -28,7 +28,7 @@ namespace AutoCallAssistant
 
         /// <summary>
         /// Names the card being backed up, both in its folder "卡N" and in the status text. It is
-        /// raised only after a successful backup, so a failed search reuses the same number.
+        /// raised after every backup that found a card, so a failed search reuses the same number.
         /// </summary>
         int sequenceNumber;
         /// <summary>
@@ -41,6 +41,10 @@ namespace AutoCallAssistant
         /// stops the next backup from starting.
         /// </summary>
         bool stopDetectingUSB;
+        /// <summary>
+        /// True while a polling worker runs, so only one poller exists at a time.
+        /// </summary>
+        bool detectingUSB;
 
         public Window_AnalyzeMultiple()
         {
@@ -99,7 +103,10 @@ namespace AutoCallAssistant
                 }
             }
 
-            stopDetectingUSB = true;
+            if (!e.Cancel)
+            {
+                stopDetectingUSB = true;
+            }
             appMainWindow.Focus();
         }
 
@@ -180,6 +187,11 @@ namespace AutoCallAssistant
         {
             // DoWork loops until the stop flag is set or a valid card appears. The worker is
             // created on the UI thread, so RunWorkerCompleted can touch controls.
+            if (detectingUSB)
+            {
+                return;
+            }
+            detectingUSB = true;
             BackgroundWorker bgworkerRemoveDrive = new BackgroundWorker();
             bgworkerRemoveDrive.WorkerReportsProgress = true;
             bgworkerRemoveDrive.DoWork += delegate
@@ -209,9 +221,10 @@ namespace AutoCallAssistant
             };
             bgworkerRemoveDrive.RunWorkerCompleted += delegate
             {
-                // After a close, completion does nothing; otherwise the card found starts the next
-                // backup.
-                if (!stopDetectingUSB)
+                detectingUSB = false;
+                // After a close, or while a backup already runs, completion does nothing; otherwise
+                // the card found starts the next backup.
+                if (!stopDetectingUSB && UI_Button_Next.IsEnabled)
                 {
                     UI_Button_Next_Click(null, null);
                 }
@@ -285,6 +298,9 @@ namespace AutoCallAssistant
                     DirectoryInfo logDirToMove = new DirectoryInfo(usbDrive + @"AutoCall\日志\");
                     logFileCount = logDirToMove.GetFiles().Length - 1;  // -1 跳过记录日志
 
+                    // A card that recorded nothing may have no 录音 folder. It is created, as the
+                    // single-card backup does, so the count and the moves below find it.
+                    Directory.CreateDirectory(usbDrive + @"AutoCall\录音\");
                     DirectoryInfo recordingDirToMove = new DirectoryInfo(usbDrive + @"AutoCall\录音\");
                     recordingFileCount = recordingDirToMove.GetFiles().Length;
 
@@ -338,7 +354,7 @@ namespace AutoCallAssistant
                 UI_ProgressBar_Loading.Value = ent.ProgressPercentage;
             };
 
-            bgw.RunWorkerCompleted += delegate
+            bgw.RunWorkerCompleted += delegate(object sndr, RunWorkerCompletedEventArgs ent)
             {
                 SetStatusBarInfo_Black();
 
@@ -346,6 +362,17 @@ namespace AutoCallAssistant
                 UI_Button_Finish.IsEnabled = true;
                 UI_Button_Next.IsEnabled = true;
                 UI_Button_OpenBackupCollectionFolder.IsEnabled = true;
+
+                if (ent.Error != null)
+                {
+                    System.Windows.MessageBox.Show("备份失败！\n\n" + ent.Error.Message, "提示", MessageBoxButton.OK, MessageBoxImage.Warning);
+                    UI_Label_Info.Content = "[ 第" + sequenceNumber + "张内存卡 ] : 备份失败！";
+                    // Files already moved stay in this card's folder, so the next card gets the
+                    // next number.
+                    sequenceNumber++;
+                    return;
+                }
+
                 UI_Label_Status1.Content = "已经备份了 " + sequenceNumber + " 张内存卡 √";
                 UI_Label_Status2.Content = "您可以点击 “完成” 开始分析。\n如果AutoCall助手没有 \"自动\" 备份清理新插入的内存卡，请尝试 \"人工操作\"。";
 
@@ -359,8 +386,7 @@ namespace AutoCallAssistant
                 }
 
                 UI_Label_Info.Content = "[ 第" + sequenceNumber + "张内存卡 ] : 备份+清理完毕 √";
-                // Raised only here, after a successful backup, so the next card gets the next
-                // folder.
+                // Raised after a successful backup, so the next card gets the next folder.
                 sequenceNumber++;
 
                 EnableRemoveUsbButton();
