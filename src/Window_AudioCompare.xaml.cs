@@ -87,7 +87,7 @@ namespace AutoCallAssistant
 
         /// <summary>
         /// Series colours handed out by position: the n-th item in the right list gets the n-th
-        /// brush, in both bar and column charts.
+        /// brush, starting over after the last, in both bar and column charts.
         /// </summary>
         SolidColorBrush[] colorPallette = new SolidColorBrush[]
         {
@@ -594,8 +594,8 @@ namespace AutoCallAssistant
         private void UI_Button_CompareToHistory_Click(object sender, RoutedEventArgs e)
         {
             DataPointItem currentItem = (DataPointItem)UI_ListBox_Left.SelectedItem;
-            // Stays a new empty item when no name in the filtered history list matches.
-            DataPointItem historyItem = new DataPointItem();
+            // Stays null when no name in the filtered history list matches.
+            DataPointItem historyItem = null;
             if (UI_Button_SwitchType.IsChecked == true)
             {
                 // Searches the threshold-filtered history list of the current kind by exact name
@@ -620,6 +620,11 @@ namespace AutoCallAssistant
                         break;
                     }
                 }
+            }
+
+            if (historyItem == null)
+            {
+                return;
             }
 
             // Runs after the search and before tagging: it returns any earlier right-hand items to
@@ -1143,7 +1148,7 @@ namespace AutoCallAssistant
                                     Style pointStyle = new Style(typeof(BarDataPoint));
                                     // Background from the palette; the border brush is cleared so
                                     // adjacent bars show no outline.
-                                    pointStyle.Setters.Add(new Setter(BarDataPoint.BackgroundProperty, colorPallette[index]));
+                                    pointStyle.Setters.Add(new Setter(BarDataPoint.BackgroundProperty, colorPallette[index % colorPallette.Length]));
                                     pointStyle.Setters.Add(new Setter(BarDataPoint.BorderBrushProperty, null));
                                     // Data point template with or without the value label,
                                     // following the show-value box. FindResource throws if the key
@@ -1188,7 +1193,7 @@ namespace AutoCallAssistant
                                 {
                                     ColumnSeries columnSeries = new ColumnSeries();
                                     Style pointStyle = new Style(typeof(ColumnDataPoint));
-                                    pointStyle.Setters.Add(new Setter(BarDataPoint.BackgroundProperty, colorPallette[index]));
+                                    pointStyle.Setters.Add(new Setter(BarDataPoint.BackgroundProperty, colorPallette[index % colorPallette.Length]));
                                     pointStyle.Setters.Add(new Setter(BarDataPoint.BorderBrushProperty, null));
                                     if (UI_CheckBox_ShowValue.IsChecked == true)
                                     {
@@ -2042,11 +2047,17 @@ namespace AutoCallAssistant
                 UI_Label_Info.Content = e.UserState;
                 UI_ProgressBar_Loading.Value = e.ProgressPercentage;
             };
-            // Runs on the UI thread once all six lists exist.
-            bgw.RunWorkerCompleted += delegate
+            // Runs on the UI thread once the worker ends; all six lists exist unless it failed.
+            bgw.RunWorkerCompleted += delegate(object sender, RunWorkerCompletedEventArgs e)
             {
                 SetStatusBarInfo_Black();
                 UI_ProgressBar_Loading.Value = 0;
+
+                if (e.Error != null)
+                {
+                    UI_Label_Info.Content = e.Error.Message;
+                    return;
+                }
 
                 // Initial opens the gate, enables the source entries that have data and picks the
                 // first of latest, imported, history; the resulting SelectionChanged binds
