@@ -956,6 +956,12 @@ namespace AutoCallAssistant
                 {
                     //reset ProgressBar value
                     UI_ProgressBar_Loading.Value = 0;
+                    if (e.Error != null)
+                    {
+                        SetStatusBarInfo_Black();
+                        UI_Label_Info.Content = "数据加载失败: " + e.Error.Message;
+                        return;
+                    }
 
                     //if is the first time to load data
                     if (option == "Initial")
