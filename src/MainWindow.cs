@@ -60,6 +60,12 @@ namespace AutoCallAssistant
                 // command bindings made in RegisterHotKeys.
                 if (Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl))
                 {
+                    // With no row selected the grid actions do nothing, as the context menu then
+                    // does not open.
+                    if (recheckDataGridSelectedIndex < 0 && e.Key >= Key.D1 && e.Key <= Key.D4)
+                    {
+                        return;
+                    }
                     if (e.Key == Key.D1)
                     {
                         UI_DataGrid_ContextMenu_Confirmed1_Click(null, null);
@@ -86,6 +92,10 @@ namespace AutoCallAssistant
                 // quick-confirm action and Shift+X runs the invalid action.
                 if (Keyboard.IsKeyDown(Key.LeftShift) || Keyboard.IsKeyDown(Key.RightShift))
                 {
+                    if (recheckDataGridSelectedIndex < 0 && ((e.Key >= Key.D1 && e.Key <= Key.D3) || e.Key == Key.C || e.Key == Key.X))
+                    {
+                        return;
+                    }
                     if (e.Key == Key.D1)
                     {
                         UI_DataGrid_ContextMenu_Unconfirmed1_Click(null, null);

@@ -70,7 +70,10 @@ namespace AutoCallAssistant
             DataGridRow row = (DataGridRow)dataGrid.ItemContainerGenerator.ContainerFromIndex(rowIndex);
             DataGridCell cell = GetDataGridCell(dataGrid, row, columnIndex);
 
-            cell.Focus();
+            if (cell != null)
+            {
+                cell.Focus();
+            }
             dataGrid.SelectedIndex = rowIndex;
         }
 
@@ -93,7 +96,7 @@ namespace AutoCallAssistant
                     var currentRow = (DataGridRow)UI_DataGrid_Recheck.ItemContainerGenerator.ContainerFromIndex(recheckDataGridSelectedIndex);
                     var currentCell = GetDataGridCell(UI_DataGrid_Recheck, currentRow, i);
 
-                    if (currentCell.IsFocused)
+                    if (currentCell != null && currentCell.IsFocused)
                     {
                         isCellFocused = true;
                         break;
@@ -124,7 +127,7 @@ namespace AutoCallAssistant
                     var currentRow = (DataGridRow)UI_DataGrid_Recheck.ItemContainerGenerator.ContainerFromIndex(recheckDataGridSelectedIndex);
                     var currentCell = GetDataGridCell(UI_DataGrid_Recheck, currentRow, i);
 
-                    if (currentCell.IsFocused)
+                    if (currentCell != null && currentCell.IsFocused)
                     {
                         isCellFocused = true;
                         break;
@@ -147,6 +150,11 @@ namespace AutoCallAssistant
         {
             if (UI_DataGrid_Recheck.IsEnabled = (UI_DataGrid_Recheck.Items.Count > 0))
             {
+                if (recheckDataGridSelectedIndex < 0)
+                {
+                    e.Handled = true;
+                    return;
+                }
                 // When the row at the tracked index is not a SanTuiItem, marking the event handled
                 // stops the context menu from opening.
                 SanTuiItem selectedItem = UI_DataGrid_Recheck.Items[recheckDataGridSelectedIndex] as SanTuiItem;
