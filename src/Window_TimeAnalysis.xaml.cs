@@ -1834,6 +1834,7 @@ namespace AutoCallAssistant
 
             BackgroundWorker bgw = new BackgroundWorker();
             bgw.WorkerReportsProgress = true;
+            string historyLoadError = null;
             bgw.DoWork += (sender, e) =>
                 {
                     // History is read from disk only on the first load; later reloads use
@@ -1847,12 +1848,19 @@ namespace AutoCallAssistant
                         {
                             bgw.ReportProgress(10, "正在加载: 历史时段统计数据...");
 
-                            using (StreamReader reader = new StreamReader(appMainWindow.appStartupPath + "\\" + "Data" + "\\" + "Analysis_Time_History.xml", System.Text.Encoding.GetEncoding("utf-8"), true, 512))
+                            try
                             {
-                                XmlSerializer serializer = new XmlSerializer(typeof(List<TimeAnalysisItem>));
-                                // An exception here ends DoWork and is handed to
-                                // RunWorkerCompleted in e.Error.
-                                appMainWindow.analysisList_History_Time = (List<TimeAnalysisItem>)serializer.Deserialize(reader);
+                                using (StreamReader reader = new StreamReader(appMainWindow.appStartupPath + "\\" + "Data" + "\\" + "Analysis_Time_History.xml", System.Text.Encoding.GetEncoding("utf-8"), true, 512))
+                                {
+                                    XmlSerializer serializer = new XmlSerializer(typeof(List<TimeAnalysisItem>));
+                                    // An exception here is recorded and shown by
+                                    // RunWorkerCompleted; the lists are still rebuilt.
+                                    appMainWindow.analysisList_History_Time = (List<TimeAnalysisItem>)serializer.Deserialize(reader);
+                                }
+                            }
+                            catch (Exception ex)
+                            {
+                                historyLoadError = ex.Message;
                             }
                         }
                         /****************** 加载历史记录 *******************/
@@ -2064,6 +2072,16 @@ namespace AutoCallAssistant
                             UI_Label_FilteredTimeRangeCount.Foreground = Brushes.DarkGray;
                             UI_Label_Info.Content = "没有数据: 您还没有保存过数据，历史累计数据不存在。";
                         }
+                        if (historyLoadError != null)
+                        {
+                            System.Windows.Forms.MessageBoxManager.OK = "OK";
+                            System.Windows.Forms.MessageBoxManager.Register();
+                            MessageBoxResult resultError = MessageBox.Show("历史累计数据无法读取:" + "\n" + "\n" + historyLoadError, "文件无法打开", MessageBoxButton.OK, MessageBoxImage.Warning);
+                            if (resultError == MessageBoxResult.OK)
+                            {
+                                System.Windows.Forms.MessageBoxManager.Unregister();
+                            }
+                        }
                     }
                     else if (option == "Reload")
                     {
@@ -2252,6 +2270,7 @@ namespace AutoCallAssistant
 
                     int importedFileCount = 0;
                     int omittedFileCount = 0;
+                    int failedFileCount = 0;
                     BackgroundWorker bgw = new BackgroundWorker();
                     bgw.WorkerReportsProgress = true;
                     bgw.DoWork += (sender2, e2) =>
@@ -2266,16 +2285,23 @@ namespace AutoCallAssistant
 
                             foreach (FileInfo archiveFile in taDirectoryInfo.GetFiles("*.ta"))
                             {
-                                // 如果添加成功
-                                if (AddDataFromFileToList(archiveFile.FullName, appMainWindow.analysisList_Imported_Time))
+                                try
                                 {
-                                    importedFileCount = importedFileCount + 1;
+                                    // 如果添加成功
+                                    if (AddDataFromFileToList(archiveFile.FullName, appMainWindow.analysisList_Imported_Time))
+                                    {
+                                        importedFileCount = importedFileCount + 1;
+                                    }
+                                    // 否则看看是否已经导入
+                                    else
+                                    {
+                                        // 没有导入
+                                        omittedFileCount = omittedFileCount + 1;
+                                    }
                                 }
-                                // 否则看看是否已经导入
-                                else
+                                catch (Exception)
                                 {
-                                    // 没有导入
-                                    omittedFileCount = omittedFileCount + 1;
+                                    failedFileCount = failedFileCount + 1;
                                 }
                                 bgw.ReportProgress((int)progress, "正在导入: " + archiveFile.FullName);
                                 progress = progress + progressPer;
@@ -2363,9 +2389,9 @@ namespace AutoCallAssistant
 
                             System.Windows.Forms.MessageBoxManager.OK = "OK";
                             System.Windows.Forms.MessageBoxManager.Register();
-                            // The found count is imported plus omitted, that is, the number of
-                            // files the loop processed.
-                            MessageBoxResult result1 = MessageBox.Show("批量导入成功！" + "\n\n" + "一共找到 " + (importedFileCount + omittedFileCount).ToString() + " 个.ta文件。" + "\n" + "导入了 " + importedFileCount.ToString() + " 个文件。" + "\n" + "忽略了 " + omittedFileCount.ToString() + " 个文件，因为这些文件中的数据已经存在了。", "导入成功", MessageBoxButton.OK, MessageBoxImage.Information);
+                            // The found count is imported plus omitted plus unreadable, that is,
+                            // the number of files the loop processed.
+                            MessageBoxResult result1 = MessageBox.Show("批量导入成功！" + "\n\n" + "一共找到 " + (importedFileCount + omittedFileCount + failedFileCount).ToString() + " 个.ta文件。" + "\n" + "导入了 " + importedFileCount.ToString() + " 个文件。" + "\n" + "忽略了 " + omittedFileCount.ToString() + " 个文件，因为这些文件中的数据已经存在了。" + "\n" + "无法读取 " + failedFileCount.ToString() + " 个文件。", "导入成功", MessageBoxButton.OK, MessageBoxImage.Information);
                             if (result1 == MessageBoxResult.OK)
                             {
                                 System.Windows.Forms.MessageBoxManager.Unregister();
