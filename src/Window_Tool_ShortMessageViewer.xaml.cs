@@ -44,6 +44,10 @@ namespace AutoCallAssistant
         /// list.
         /// </summary>
         private List<ShortMessageItem_Display> phoneNumberList = new List<ShortMessageItem_Display>();
+        /// <summary>
+        /// Counts GenerateDataList calls; only the newest load binds its result.
+        /// </summary>
+        private int dataListGeneration = 0;
 
         public Window_Tool_ShortMessageViewer()
         {
@@ -92,10 +96,11 @@ namespace AutoCallAssistant
             {
                 UI_Label_Info.Content = "正在检索短信对话...";
 
-                // The old conversation is emptied and unbound before the worker refills the same
+                // The old conversation is emptied and unbound before the worker fills a new
                 // list.
                 sms_Conversation.Clear();
                 UI_ListBox_Conversation.ItemsSource = null;
+                List<ShortMessageItem_Save> foundMessages = new List<ShortMessageItem_Save>();
 
                 BackgroundWorker bgw = new BackgroundWorker();
                 bgw.WorkerReportsProgress = true;
@@ -109,17 +114,22 @@ namespace AutoCallAssistant
                         // stored under +8613800000000.
                         if (eachItem.phoneNumber.Contains(toBeDisplayed.phoneNumber))
                         {
-                            sms_Conversation.Add(eachItem);
+                            foundMessages.Add(eachItem);
                         }
                     }
                 });
                 bgw.RunWorkerCompleted += new RunWorkerCompletedEventHandler((sender2, e2) =>
                     {
+                        if (!object.ReferenceEquals(UI_ListBox_PhoneNumbers.SelectedItem, toBeDisplayed))
+                        {
+                            return;
+                        }
                         UI_Label_Info.Content = "短信加载完毕！";
 
                         UI_ListBox_Conversation.ItemsSource = null;
                         // Rebinding after null makes the ListBox reread the list that the worker
                         // filled.
+                        sms_Conversation = foundMessages;
                         UI_ListBox_Conversation.ItemsSource = sms_Conversation;
                     });
                 bgw.RunWorkerAsync();
@@ -197,10 +207,13 @@ namespace AutoCallAssistant
 
         public void GenerateDataList()
         {
-            // Clears the conversation pane and empties the shared list before the worker refills
-            // it.
+            // Clears the conversation pane and empties the shared list; the worker builds a new
+            // list that replaces it when done.
             UI_ListBox_Conversation.ItemsSource = null;
+            UI_ListBox_PhoneNumbers.ItemsSource = null;
             phoneNumberList.Clear();
+            List<ShortMessageItem_Display> builtList = new List<ShortMessageItem_Display>();
+            int generation = ++dataListGeneration;
 
             SetStatusBarInfo_White();
             
@@ -255,7 +268,7 @@ namespace AutoCallAssistant
                                 smsItem.itemColor = Brushes.Black;
                             }
 
-                            phoneNumberList.Add(smsItem);
+                            builtList.Add(smsItem);
                         }
 
 
@@ -267,7 +280,7 @@ namespace AutoCallAssistant
                         //phoneNumberList是用于数据绑定的，初始内容是没删除的
                         if (shouldFilterISP_n_ADS)
                         {
-                            foreach (ShortMessageItem_Display eachItem in phoneNumberList)
+                            foreach (ShortMessageItem_Display eachItem in builtList)
                             {
                                 // Keeps 11-character numbers, and 14-character ones containing
                                 // +86, such as 13800000000 and +8613800000000. A five-digit 12345
@@ -285,7 +298,7 @@ namespace AutoCallAssistant
 
                             // Entries are marked in the loop and removed afterwards, because a
                             // List cannot be changed while it is being enumerated.
-                            phoneNumberList.RemoveAll(x => x.removeMark == true);
+                            builtList.RemoveAll(x => x.removeMark == true);
                         }
 
 
@@ -297,7 +310,7 @@ namespace AutoCallAssistant
                         // its sentStatus contains "2".
                         if (shouldOnlyDisplaySentConversation == true)
                         {
-                            foreach (ShortMessageItem_Display eachItem in phoneNumberList)
+                            foreach (ShortMessageItem_Display eachItem in builtList)
                             {
                                 if (!eachItem.sentStatus.Contains("2"))
                                 {
@@ -309,7 +322,7 @@ namespace AutoCallAssistant
                                 }
                             }
 
-                            phoneNumberList.RemoveAll(x => x.removeMark == true);
+                            builtList.RemoveAll(x => x.removeMark == true);
                         }
 
 
@@ -330,6 +343,10 @@ namespace AutoCallAssistant
             // otherwise it leaves the list unbound and shows the no-messages notice.
             bgw.RunWorkerCompleted += new RunWorkerCompletedEventHandler((sender, e) =>
                 {
+                    if (generation != dataListGeneration)
+                    {
+                        return;
+                    }
                     SetStatusBarInfo_Black();
                     // Resets the bar so the next load starts from zero.
                     UI_ProgressBar_Loading.Value = 0;
@@ -340,6 +357,7 @@ namespace AutoCallAssistant
                         UI_ListBox_PhoneNumbers.IsEnabled = true;
                         UI_ListBox_Conversation.IsEnabled = true;
                         UI_ListBox_PhoneNumbers.ItemsSource = null;
+                        phoneNumberList = builtList;
                         UI_ListBox_PhoneNumbers.ItemsSource = phoneNumberList;
                     }
                     else
