@@ -58,8 +58,8 @@ namespace AutoCallAssistant
         private List<string> provinceList = new List<string>();
         private List<string> cityList = new List<string>();
         /// <summary>
-        /// Holds the rows shown in the grid for the current filter. It is cleared and refilled in
-        /// place on each reload, then handed to the grid again.
+        /// Holds the rows shown in the grid for the current filter. Each reload fills a new list,
+        /// which replaces this one and is handed to the grid again.
         /// </summary>
         private List<NumberSegmentItem> dataList = new List<NumberSegmentItem>();
         /// <summary>
@@ -73,6 +73,11 @@ namespace AutoCallAssistant
         /// from touching controls.
         /// </summary>
         private bool stopDetectingUSB;
+
+        /// <summary>
+        /// Counts grid reloads so that only the latest reload's rows are shown.
+        /// </summary>
+        private int dataLoadVersion;
 
         public Window_Tool_TaskGenerator()
         {
@@ -474,13 +479,14 @@ namespace AutoCallAssistant
                 }
 
 
+                int loadVersion = ++dataLoadVersion;
+                List<NumberSegmentItem> newDataList = new List<NumberSegmentItem>();
                 BackgroundWorker bgw = new BackgroundWorker();
                 bgw.WorkerReportsProgress = true;
 
                 bgw.DoWork += (sender2, e2) =>
                 {
                     bgw.ReportProgress(0, "正在加载数据...请稍候");
-                    dataList.Clear();
 
                     string sql = String.Empty;
                     // Picks one of nine queries. A specific city filters on the city alone,
@@ -560,7 +566,7 @@ namespace AutoCallAssistant
 
                         // The unboxing casts need id and numberPrefix to be read as Int32 values
                         // and the text columns to be read as strings.
-                        dataList.Add(new NumberSegmentItem
+                        newDataList.Add(new NumberSegmentItem
                         {
                             id = (int)reader["id"],
                             numberPrefix = (int)reader["numberPrefix"],
@@ -581,8 +587,14 @@ namespace AutoCallAssistant
 
                 bgw.RunWorkerCompleted += (sender2, e2) =>
                 {
+                    // A newer reload has started, so its results are shown instead of these.
+                    if (loadVersion != dataLoadVersion)
+                    {
+                        return;
+                    }
+                    dataList = newDataList;
                     // Setting ItemsSource to null first makes the grid read dataList again after
-                    // it was refilled in place.
+                    // it was replaced.
                     UI_DataGrid.ItemsSource = null;
                     UI_DataGrid.ItemsSource = dataList;
                     // Add stays off until a row is selected. Random add is enabled whenever any
@@ -1007,9 +1019,15 @@ namespace AutoCallAssistant
                     UI_Label_Info.Content = e2.UserState;
                 };
 
-                // Success is judged only by whether a card path is set.
+                // Success is judged by whether the worker finished without error and a card path is set.
                 bgw.RunWorkerCompleted += (sender2, e2) =>
                 {
+                    if (e2.Error != null)
+                    {
+                        MessageBox.Show("操作失败！\n\n" + e2.Error.Message, "操作失败", MessageBoxButton.OK, MessageBoxImage.Warning);
+                        UI_Label_Info.Content = "推送操作失败: " + e2.Error.Message;
+                        return;
+                    }
                     if (appMainWindow.usbDrivePath != String.Empty)
                     {
                         UI_Label_Info.Content = "推送成功！";
@@ -1123,8 +1141,15 @@ namespace AutoCallAssistant
         /// </summary>
         private void UI_Button_RemoveUSB_Click(object sender, RoutedEventArgs e)
         {
-            // Substring(0, 2) needs the stored path to be at least two characters long. The button
-            // is enabled only after the poller has stored a path.
+            // Substring(0, 2) needs the stored path to be at least two characters long. The path
+            // may have been cleared since the poller stored it, so polling is started again then.
+            if (appMainWindow.usbDrivePath.Length < 2)
+            {
+                this.DisableRemoveUsbButton();
+                this.StartDetectingUSB();
+                UI_Label_Info.Content = "没有找到有效内存卡！";
+                return;
+            }
             string driveOrProcess = appMainWindow.usbDrivePath.Substring(0, 2);
             Boolean result = RemoveDriveTools.RemoveDrive(driveOrProcess);
 
