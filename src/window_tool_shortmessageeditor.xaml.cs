@@ -1021,7 +1021,7 @@ namespace AutoCallAssistant
                     // The ">n" row requires ">" first and a second character that parses as an
                     // integer. Only the first one or two characters of the whole content are
                     // examined.
-                    if (condition == ">n")
+                    if (condition == ">n" && content.Substring(0, 1) != "*")
                     {
                         if (content.Substring(0, 1) == ">")
                         {
@@ -1078,7 +1078,7 @@ namespace AutoCallAssistant
                             return false;
                         }
                     }
-                    else if (content.Substring(0, 1) != condition)
+                    else if (content.Substring(0, 1) != condition && content.Substring(0, 1) != "*")
                     {
                         MessageBoxManager.OK = "OK";
                         MessageBoxManager.Register();
@@ -1301,26 +1301,35 @@ namespace AutoCallAssistant
                         if (result == MessageBoxResult.Yes)
                         {
                             MessageBoxManager.Unregister();
-                            if (Directory.Exists(appMainWindow.usbDrivePath + "AutoCall\\短信\\") == false)
+                            try
                             {
-                                // Creates the SMS folder on a card that so far has only the
-                                // AutoCall folder.
-                                Directory.CreateDirectory(appMainWindow.usbDrivePath + "AutoCall\\短信\\");
-                            }
-                            // write the file to USB drive
-                            using (StreamWriter file = new StreamWriter(appMainWindow.usbDrivePath + "AutoCall\\短信\\条件短信.txt", false, Encoding.GetEncoding("GB2312"), 512))
-                            {
-                                // Both files are overwritten (append is false) using the GB2312
-                                // encoding and a buffer size of 512. WriteLine adds a trailing
-                                // line break after the combined message.
-                                file.WriteLine(conditionalShortMessage);
-                            }
+                                if (Directory.Exists(appMainWindow.usbDrivePath + "AutoCall\\短信\\") == false)
+                                {
+                                    // Creates the SMS folder on a card that so far has only the
+                                    // AutoCall folder.
+                                    Directory.CreateDirectory(appMainWindow.usbDrivePath + "AutoCall\\短信\\");
+                                }
+                                // write the file to USB drive
+                                using (StreamWriter file = new StreamWriter(appMainWindow.usbDrivePath + "AutoCall\\短信\\条件短信.txt", false, Encoding.GetEncoding("GB2312"), 512))
+                                {
+                                    // Both files are overwritten (append is false) using the GB2312
+                                    // encoding and a buffer size of 512. WriteLine adds a trailing
+                                    // line break after the combined message.
+                                    file.WriteLine(conditionalShortMessage);
+                                }
                             
-                            using (StreamWriter file = new StreamWriter(appMainWindow.usbDrivePath + "AutoCall\\短信\\网址.txt", false, Encoding.GetEncoding("GB2312"), 512))
+                                using (StreamWriter file = new StreamWriter(appMainWindow.usbDrivePath + "AutoCall\\短信\\网址.txt", false, Encoding.GetEncoding("GB2312"), 512))
+                                {
+                                    // Links are decoded from "<NewLine>" to real line breaks and
+                                    // written without a trailing break.
+                                    file.Write(appMainWindow.urlAddresses.Replace("<NewLine>", System.Environment.NewLine));
+                                }
+                            }
+                            catch (Exception ex)
                             {
-                                // Links are decoded from "<NewLine>" to real line breaks and
-                                // written without a trailing break.
-                                file.Write(appMainWindow.urlAddresses.Replace("<NewLine>", System.Environment.NewLine));
+                                MessageBox.Show("推送操作失败！\n\n" + ex.Message, "操作失败", MessageBoxButton.OK, MessageBoxImage.Warning);
+                                UI_Label_Info.Content = "推送操作失败: 无效内存卡！";
+                                return;
                             }
                             UI_Label_Info.Content = "推送成功！";
                                     
@@ -1421,7 +1430,14 @@ namespace AutoCallAssistant
                     if (appMainWindow.usbDrivePath != string.Empty)
                     {
                         // try again
-                        System.Diagnostics.Process.Start(appMainWindow.usbDrivePath + "AutoCall\\短信\\");
+                        try
+                        {
+                            System.Diagnostics.Process.Start(appMainWindow.usbDrivePath + "AutoCall\\短信\\");
+                        }
+                        catch (Exception ex)
+                        {
+                            MessageBox.Show("打开 \"AutoCall\\短信\" 目录失败！\n\n" + ex.Message, "提示", MessageBoxButton.OK, MessageBoxImage.Warning);
+                        }
                         UI_Label_Info.Content = string.Format("找到有效内存卡: {0}", appMainWindow.usbDrivePath);
                     }
                     else
@@ -1441,6 +1457,12 @@ namespace AutoCallAssistant
         {
             // Only the first two characters are used, so "G:\" becomes "G:". The button is enabled
             // only after detection has stored a path.
+            if (appMainWindow.usbDrivePath.Length < 2)
+            {
+                DisableRemoveUsbButton();
+                StartDetectingUSB();
+                return;
+            }
             string driveLetter = appMainWindow.usbDrivePath.Substring(0, 2); // usbDrivePath => "G:\"
             // RemoveDriveTools.RemoveDrive returns whether the eject succeeded.
             bool isOK = RemoveDriveTools.RemoveDrive(driveLetter);
