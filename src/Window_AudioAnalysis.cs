@@ -1941,11 +1941,17 @@ namespace AutoCallAssistant
                 UI_ProgressBar_Loading.Value = e2.ProgressPercentage;
             });
 
-            // Runs on the UI thread after all six lists are built.
+            // Runs on the UI thread once the worker ends; all six lists exist unless it failed.
             bgw.RunWorkerCompleted += new RunWorkerCompletedEventHandler(delegate(object sender7, RunWorkerCompletedEventArgs e7)
             {
                 // The bar is emptied at once, so the next worker starts from zero.
                 UI_ProgressBar_Loading.Value = 0;
+                if (e7.Error != null)
+                {
+                    SetStatusBarInfo_Black();
+                    UI_Label_Info.Content = "数据加载失败: " + e7.Error.Message;
+                    return;
+                }
                 // The initial branch decides the first visible list, or switches to the no-data
                 // state.
                 if (option == "Initial")
