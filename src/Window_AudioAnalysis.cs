@@ -799,6 +799,7 @@ namespace AutoCallAssistant
                     // finished.
                     int importedFileCount = 0;
                     int omittedFileCount = 0;
+                    int failedFileCount = 0;
                     // A new worker is created per batch, so repeated imports each get fresh
                     // handlers.
                     BackgroundWorker bgw = new BackgroundWorker();
@@ -826,9 +827,13 @@ namespace AutoCallAssistant
                             // Merges the file unless it is already logged. A file that is merged
                             // but not saved is not logged either, so importing the same folder
                             // twice merges it again.
-                            if (AddDataFromFileToList(f.FullName, appMainWindow.analysisList_Imported_Audio) == true)
-                            { importedFileCount++; }
-                            else { omittedFileCount++; }
+                            try
+                            {
+                                if (AddDataFromFileToList(f.FullName, appMainWindow.analysisList_Imported_Audio) == true)
+                                { importedFileCount++; }
+                                else { omittedFileCount++; }
+                            }
+                            catch (Exception) { failedFileCount++; }
                             // Progress is reported after the merge, so the message names the file
                             // that was just processed.
                             bgw.ReportProgress((int)progressValue, "正在导入: " + f.FullName);
@@ -907,7 +912,7 @@ namespace AutoCallAssistant
                         Forms.MessageBoxManager.Register();
                         // Example: a folder with 5 files, 2 of them already logged, reports 5
                         // found, 3 imported and 2 omitted.
-                        MessageBoxResult msgboxResult = MessageBox.Show("批量导入成功！\n\n一共找到 " + (importedFileCount + omittedFileCount) + " 个.aa文件。\n导入了 " + importedFileCount + " 个文件。\n忽略了 " + omittedFileCount + " 个文件，因为这些文件中的数据已经存在了。",
+                        MessageBoxResult msgboxResult = MessageBox.Show("批量导入成功！\n\n一共找到 " + (importedFileCount + omittedFileCount + failedFileCount) + " 个.aa文件。\n导入了 " + importedFileCount + " 个文件。\n忽略了 " + omittedFileCount + " 个文件，因为这些文件中的数据已经存在了。\n无法读取 " + failedFileCount + " 个文件。",
                                                         "导入成功", MessageBoxButton.OK, MessageBoxImage.Asterisk);
                         if (msgboxResult == MessageBoxResult.OK)
                         {
@@ -964,6 +969,7 @@ namespace AutoCallAssistant
 
                     int importedFileCount = 0;
                     int omittedFileCount = 0;
+                    int failedFileCount = 0;
                     BackgroundWorker bgw = new BackgroundWorker();
                     bgw.WorkerReportsProgress = true;
                     bgw.ProgressChanged += new ProgressChangedEventHandler(delegate (object sender2, ProgressChangedEventArgs e2)
@@ -980,9 +986,13 @@ namespace AutoCallAssistant
                         double progressStep = 50.0 / (saDirectoryInfo.GetFiles("*.sa").Count());
                         foreach (System.IO.FileInfo f in saDirectoryInfo.GetFiles("*.sa"))
                         {
-                            if (AddDataFromFileToList(f.FullName, appMainWindow.analysisList_Imported_S0) == true)
-                            { importedFileCount++; }
-                            else { omittedFileCount++; }
+                            try
+                            {
+                                if (AddDataFromFileToList(f.FullName, appMainWindow.analysisList_Imported_S0) == true)
+                                { importedFileCount++; }
+                                else { omittedFileCount++; }
+                            }
+                            catch (Exception) { failedFileCount++; }
                             bgw.ReportProgress((int)progressValue, "正在导入: " + f.FullName);
                             progressValue += progressStep;
                             Thread.Sleep(10);
@@ -1045,7 +1055,7 @@ namespace AutoCallAssistant
                         Forms.MessageBoxManager.Register();
                         // Shows the total .sa files found and how many were imported or skipped as
                         // already logged.
-                        MessageBoxResult msgboxResult = MessageBox.Show("批量导入成功！\n\n一共找到 " + (importedFileCount + omittedFileCount) + " 个.sa文件。\n导入了 " + importedFileCount + " 个文件。\n忽略了 " + omittedFileCount + " 个文件，因为这些文件中的数据已经存在了。",
+                        MessageBoxResult msgboxResult = MessageBox.Show("批量导入成功！\n\n一共找到 " + (importedFileCount + omittedFileCount + failedFileCount) + " 个.sa文件。\n导入了 " + importedFileCount + " 个文件。\n忽略了 " + omittedFileCount + " 个文件，因为这些文件中的数据已经存在了。\n无法读取 " + failedFileCount + " 个文件。",
                                                         "导入成功", MessageBoxButton.OK, MessageBoxImage.Asterisk);
                         if (msgboxResult == MessageBoxResult.OK)
                         {
