@@ -1120,7 +1120,14 @@ namespace AutoCallAssistant
                     {
                         if (appMainWindow.usbDrivePath != String.Empty)
                         {
-                            Process.Start(appMainWindow.usbDrivePath + @"AutoCall\任务\");
+                            try
+                            {
+                                Process.Start(appMainWindow.usbDrivePath + @"AutoCall\任务\");
+                            }
+                            catch (Exception ex)
+                            {
+                                MessageBox.Show("打开 \"AutoCall\\任务\" 目录失败！\n\n" + ex.Message, "提示", MessageBoxButton.OK, MessageBoxImage.Warning);
+                            }
                             UI_Label_Info.Content = String.Format("找到有效内存卡: {0}", appMainWindow.usbDrivePath);
                             return;
                         }
