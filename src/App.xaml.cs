@@ -1,6 +1,6 @@
 /*
- * The program's start. MainWindow has no XAML (MainWindow.8.xaml.cs builds it in code), so App
- * creates it and shows it as the first and main window; the other windows read it through
+ * The program's start. MainWindow has no XAML (MainWindow.Layout.xaml.cs builds it in code), so
+ * App creates it and shows it as the first and main window; the other windows read it through
  * Application.Current.MainWindow.
  */
 using System.Windows;

@@ -1,9 +1,9 @@
 /*
  * Old versions of step 9 (analyze_9th_GenerateSanTuiList) and step 12
- * (finalize_12th_GenerateStatisticsFile), moved verbatim out of MainWindow.2.xaml.cs. They are
- * written against an older SanTuiItem model that no other file has, so the build leaves this file
- * out; analyze_09th_CreateSanTuiList and analyze_15th_Stastistics (MainWindow.9.xaml.cs) took
- * their places in the chains.
+ * (finalize_12th_GenerateStatisticsFile), moved verbatim out of MainWindow.ListsAndMenus.xaml.cs.
+ * They are written against an older SanTuiItem model that no other file has, so the build leaves
+ * this file out; analyze_09th_CreateSanTuiList and analyze_15th_Stastistics
+ * (MainWindow.SanTuiListAndStatistics.xaml.cs) took their places in the chains.
  */
 using System;
 using System.Collections.Generic;
