@@ -96,9 +96,7 @@ namespace AutoCallAssistant
             {
                 UI_Label_Info.Content = "正在检索短信对话...";
 
-                // The old conversation is emptied and unbound before the worker fills a new
-                // list.
-                sms_Conversation.Clear();
+                // The old conversation is unbound before the worker fills a new list.
                 UI_ListBox_Conversation.ItemsSource = null;
                 List<ShortMessageItem_Save> foundMessages = new List<ShortMessageItem_Save>();
 
@@ -207,11 +205,10 @@ namespace AutoCallAssistant
 
         public void GenerateDataList()
         {
-            // Clears the conversation pane and empties the shared list; the worker builds a new
-            // list that replaces it when done.
+            // Clears both panes; the worker builds a new list that replaces phoneNumberList when
+            // done.
             UI_ListBox_Conversation.ItemsSource = null;
             UI_ListBox_PhoneNumbers.ItemsSource = null;
-            phoneNumberList.Clear();
             List<ShortMessageItem_Display> builtList = new List<ShortMessageItem_Display>();
             int generation = ++dataListGeneration;
 
