@@ -345,14 +345,22 @@ namespace AutoCallAssistant
                     currentContent = string.Empty;
                     // A missing file is removed from the list, and the entry that slides into
                     // index i is tried instead. Index i is therefore never advanced past an unread
-                    // entry.
+                    // entry. When the missing file was the last entry, parsing ends.
                     while (File.Exists(currentLogFilePath) == false)
                     {
                         bgw.ReportProgress((int)Math.Truncate(decimal.Divide(i * 100, analyzeList_MD5_ForAll.Count)), "提示: 拨打记录 " + currentLogFilePath + @" 已被删除。");
                         analyzeList_MD5_ForAll.RemoveAt(i);
+                        if (i == analyzeList_MD5_ForAll.Count)
+                        {
+                            break;
+                        }
                         currentLogFilePath = analyzeList_MD5_ForAll[i];
                         currentLineNumber = i + 1;
                         currentContent = string.Empty;
+                    }
+                    if (i == analyzeList_MD5_ForAll.Count)
+                    {
+                        break;
                     }
 
                     // The percentage is i * 100 / Count, truncated. For the fourth of eight logs,
