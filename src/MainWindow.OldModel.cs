@@ -468,11 +468,19 @@ namespace AutoCallAssistant
             // 完成以后
             bgw.RunWorkerCompleted += (sender, e) =>
             {
-                // When hasError is true, the message names the log, the line counter and the
-                // content captured above, followed by errorMessage.
+                // An exception in DoWork sets hasError. The message then names the log, the line
+                // counter and the content captured above, followed by errorMessage, and the window
+                // is reset instead of exporting a partial list.
+                if (e.Error != null)
+                {
+                    hasError = true;
+                    errorMessage = e.Error.Message;
+                }
                 if (hasError)
                 {
                     System.Windows.MessageBox.Show("拨打记录" + currentLogFilePath + @"的第" + currentLineNumber + @"行可能是损坏的 (" + currentContent + @")。无法读取该拨打任务所对应的状态。" + Environment.NewLine + Environment.NewLine + errorMessage);
+                    Reset();
+                    return;
                 }
 
                 // With no parsed items, only the answered and unanswered time lists are written,
